@@ -1,0 +1,15 @@
+using AllTheBones.Configuration;
+using UnityEngine;
+
+namespace AllTheBones.Systems
+{
+    /// <summary>
+    /// Result of trying to add growth stacks to a plant.
+    /// </summary>
+    internal enum GrowthApplyResult
+    {
+        Applied,
+        OtherSource,
+        AtMaximum
+    }
+}
