@@ -65,7 +65,7 @@ internal static class UseItemPatches
         {
             // Runs on every return path, including exceptions, so the timing sample is always
             // closed.
-            Diagnostics.End(Diagnostics.UseItem, profileStart, accumulate: true);
+            Diagnostics.End(Diagnostics.UseItem, profileStart, flagged: true);
         }
     }
 
@@ -160,8 +160,8 @@ internal static class UseItemPatches
                 continue;
             }
 
-            // The bag applies two stacks per plant in one go.
-            if (GrowthBoostStore.TryApply(plant.m_nview, stacks: 2) == GrowthApplyResult.Applied)
+            // The bag adds its one stack to each plant, marked as the Meal Bag's.
+            if (GrowthBoostStore.TryApply(plant.m_nview, Constants.GrowthSourceMealBag) == GrowthApplyResult.Applied)
             {
                 applied++;
             }
@@ -356,7 +356,7 @@ internal static class UpdateWearProbe
 
     private static void Postfix(long __state)
     {
-        Diagnostics.End(Diagnostics.VanillaUpdateWear, __state, accumulate: false);
+        Diagnostics.End(Diagnostics.VanillaUpdateWear, __state, flagged: false);
     }
 }
 
@@ -370,7 +370,7 @@ internal static class UpdateSupportProbe
 
     private static void Postfix(long __state)
     {
-        Diagnostics.End(Diagnostics.VanillaUpdateSupport, __state, accumulate: false);
+        Diagnostics.End(Diagnostics.VanillaUpdateSupport, __state, flagged: false);
     }
 }
 

@@ -1,0 +1,22 @@
+// Working replacement for BepInEx's BepInPlugin attribute: marks a plug-in class and names it.
+using System;
+
+namespace BepInEx
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class BepInPlugin : Attribute
+    {
+        public BepInPlugin(string GUID, string Name, string Version)
+        {
+            this.GUID = GUID;
+            this.Name = Name;
+            this.Version = Version;
+        }
+
+        public string GUID { get; }
+
+        public string Name { get; }
+
+        public string Version { get; }
+    }
+}

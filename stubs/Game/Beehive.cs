@@ -1,0 +1,6 @@
+// Stand-in for the game's Beehive, a beehive. The mod only looks for it.
+using UnityEngine;
+
+public class Beehive : MonoBehaviour
+{
+}

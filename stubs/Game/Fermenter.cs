@@ -1,0 +1,6 @@
+// Stand-in for the game's Fermenter, a fermenter. The mod only looks for it.
+using UnityEngine;
+
+public class Fermenter : MonoBehaviour
+{
+}

@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine.Color32: a colour of bytes, as textures keep their pixels.
+namespace UnityEngine
+{
+    public struct Color32
+    {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte r, byte g, byte b, byte a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public override string ToString()
+        {
+            return $"({r}, {g}, {b}, {a})";
+        }
+    }
+}
