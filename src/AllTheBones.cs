@@ -115,16 +115,20 @@ namespace AllTheBones
                 { "atb_treat_done", "This piece is already treated." },
                 { "atb_wrong_material", "That material cannot be treated with this." },
                 { "atb_growth_applied", "Bone Meal applied. Growth time reduced by $1% ($2/$3)." },
+                { "atb_hint_bonemeal", "Use Bone Meal on a planted crop to speed up its growth." },
                 // Meal bag
                 { "item_mealbag", "Meal Bag" },
                 { "item_mealbag_description", "A bag of ground bone. Boosts every plant around you at once. Put it on your hotbar and use it among your crops." },
                 { "atb_bag_applied", "Meal Bag applied to $1 plant(s). Growth time reduced by $2%." },
+                { "atb_hint_mealbag", "Use the Meal Bag among your crops to boost every plant around you at once." },
                 // Bone cement
                 { "item_boneglue", "Bone Glue" },
                 { "item_boneglue_description", "Sticky bone glue. Treats wood and corewood so the rain no longer rots them. Each treated piece lets the structure above it carry one extra metre. Use it on a building piece from your hotbar." },
                 { "item_bonecement", "Bone Cement" },
                 { "item_bonecement_description", "Bone glue bound with ivory powder. Turns stone and iron pieces into stronger structures. Each treated piece lets the structure above it carry one extra metre. Use it on a building piece from your hotbar." },
                 { "atb_glue_applied", "Bone Glue applied. This piece now carries more weight above it." },
+                { "atb_hint_boneglue", "Use Bone Glue on a wood or corewood building piece so the rain no longer rots it and it carries more above it." },
+                { "atb_hint_bonecement", "Use Bone Cement on a stone or iron building piece to make it a stronger structure." },
                 { "atb_cement_applied", "Bone Cement applied. This piece now carries more weight above it." }
             });
         }

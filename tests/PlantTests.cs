@@ -1,0 +1,125 @@
+using AllTheBones.Configuration;
+using AllTheBones.Systems;
+using UnityEngine;
+using Xunit;
+
+namespace AllTheBones.Tests
+{
+    public class PlantTests
+    {
+        [Fact]
+        public void BoneMealOnTheAimedPlantAddsOneStackAndUsesOneItem()
+        {
+            Plant plant = Game.World.AddPlant("meal_target", Game.NewSite() + new Vector3(2f, 0f, 0f), 3000f);
+            Game.World.Aim(plant.transform.position);
+            int before = Game.Count(Game.BoneMealSlot);
+
+            Assert.Contains("[HUD TopLeft] Bone Meal applied. Growth time reduced by 20% (1/5).", Game.Use(Game.BoneMealSlot));
+            Assert.Equal(1, GrowthBoostStore.GetStacks(plant.m_nview));
+            Assert.Equal(Constants.GrowthSourceBoneMeal, GrowthBoostStore.GetSource(plant.m_nview));
+            Assert.Equal(before - 1, Game.Count(Game.BoneMealSlot));
+        }
+
+        [Fact]
+        public void BoneMealIsRefusedWithItsMessageAndKept()
+        {
+            Vector3 site = Game.NewSite();
+            Plant maxed = Game.World.AddPlant("meal_maxed", site + new Vector3(2f, 0f, 0f), 3000f);
+            for (int i = 0; i < 5; i++)
+            {
+                GrowthBoostStore.TryApply(maxed.m_nview, Constants.GrowthSourceBoneMeal);
+            }
+
+            Plant bagged = Game.World.AddPlant("meal_bagged", site + new Vector3(-2f, 0f, 0f), 3000f);
+            GrowthBoostStore.TryApply(bagged.m_nview, Constants.GrowthSourceMealBag);
+            Plant grown = Game.World.AddPlant("meal_grown", site + new Vector3(0f, 0f, 2f), 0f);
+            var crop = new GameObject("Barley");
+            crop.transform.position = site + new Vector3(0f, 0f, -2f);
+            crop.AddComponent<Pickable>();
+            crop.AddComponent<Collider>();
+            var rock = new GameObject("stump");
+            rock.transform.position = site + new Vector3(1.5f, 0f, 1.5f);
+            rock.AddComponent<Collider>();
+
+            AssertRefused(Game.BoneMealSlot, maxed.transform.position, "This plant is already growing as fast as it can.");
+            AssertRefused(Game.BoneMealSlot, bagged.transform.position, "This plant is already growing as fast as it can.");
+            AssertRefused(Game.BoneMealSlot, grown.transform.position, "This plant is already fully grown.");
+            AssertRefused(Game.BoneMealSlot, crop.transform.position, "This plant is already fully grown.");
+            AssertRefused(Game.BoneMealSlot, rock.transform.position, "Bone Meal can't be used on stump.");
+            AssertRefused(Game.BoneMealSlot, site + new Vector3(0f, 10f, 0f), "Use Bone Meal on what?");
+            Assert.Equal(5, GrowthBoostStore.GetStacks(maxed.m_nview));
+        }
+
+        [Fact]
+        public void MealBagBoostsEachGrowingPlantWithinThreeMetresOnce()
+        {
+            Vector3 site = Game.NewSite();
+            Plant near = Game.World.AddPlant("bag_near", site + new Vector3(1f, 0f, 0f), 3000f);
+            Plant edge = Game.World.AddPlant("bag_edge", site + new Vector3(0f, 0f, -2.9f), 3000f);
+            // Its collider reaches into the 3 m, but its root lies beyond them.
+            Plant beyond = Game.World.AddPlant("bag_beyond", site + new Vector3(3.2f, 0f, 0f), 3000f);
+            int before = Game.Count(Game.MealBagSlot);
+
+            Assert.Contains("[HUD TopLeft] Meal Bag applied to 2 plant(s). Growth time reduced by 20%.", Game.Use(Game.MealBagSlot));
+            Assert.Equal(before - 1, Game.Count(Game.MealBagSlot));
+            Assert.Equal(Constants.GrowthSourceMealBag, GrowthBoostStore.GetSource(near.m_nview));
+            Assert.Equal(1, GrowthBoostStore.GetStacks(edge.m_nview));
+            Assert.Equal(0, GrowthBoostStore.GetStacks(beyond.m_nview));
+        }
+
+        [Fact]
+        public void MealBagIsRefusedWithItsMessageAndKept()
+        {
+            Vector3 site = Game.NewSite();
+            AssertRefused(Game.MealBagSlot, site, "There are no plants close enough.");
+            Plant plant = Game.World.AddPlant("bag_boosted", site + new Vector3(1f, 0f, 0f), 3000f);
+            GrowthBoostStore.TryApply(plant.m_nview, Constants.GrowthSourceMealBag);
+            AssertRefused(Game.MealBagSlot, site, "This plant is already growing as fast as it can.");
+            Game.World.AddPlant("bag_grown", site + new Vector3(-1f, 0f, 0f), 0f);
+            AssertRefused(Game.MealBagSlot, site, "This plant is already fully grown.");
+            Assert.Equal(1, GrowthBoostStore.GetStacks(plant.m_nview));
+        }
+
+        [Fact]
+        public void OtherItemsAndOtherUsersGoToTheGamesOwnUse()
+        {
+            Game.NewSite();
+            Assert.Contains("[HUD Center] Use Ivory Powder on what?", Game.Use(Game.IvoryPowderSlot));
+
+            Humanoid troll = new GameObject("troll").AddComponent<Humanoid>();
+            ItemDrop.ItemData boneMeal = Game.Player.GetInventory().GetItemAt(Game.BoneMealSlot, 0);
+            int before = boneMeal.m_stack;
+            Assert.Contains("[HUD Center] Use Bone Meal on what?", Game.Capture(() => troll.UseItem(troll.GetInventory(), boneMeal, false)));
+            Assert.Equal(before, boneMeal.m_stack);
+        }
+
+        [Fact]
+        public void GrowthBoostsStackOnlyOnTheirOwnSourceUpToTheirCaps()
+        {
+            ZNetView boneMeal = new GameObject("view").AddComponent<ZNetView>();
+            ZNetView mealBag = new GameObject("view").AddComponent<ZNetView>();
+
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.Equal(GrowthApplyResult.Applied, GrowthBoostStore.TryApply(boneMeal, Constants.GrowthSourceBoneMeal));
+            }
+
+            Assert.Equal(GrowthApplyResult.AtMaximum, GrowthBoostStore.TryApply(boneMeal, Constants.GrowthSourceBoneMeal));
+            Assert.Equal(GrowthApplyResult.OtherSource, GrowthBoostStore.TryApply(boneMeal, Constants.GrowthSourceMealBag));
+            Assert.Equal(GrowthApplyResult.Applied, GrowthBoostStore.TryApply(mealBag, Constants.GrowthSourceMealBag));
+            Assert.Equal(GrowthApplyResult.AtMaximum, GrowthBoostStore.TryApply(mealBag, Constants.GrowthSourceMealBag));
+            Assert.Equal(GrowthApplyResult.OtherSource, GrowthBoostStore.TryApply(mealBag, Constants.GrowthSourceBoneMeal));
+            Assert.Equal(5, GrowthBoostStore.GetStacks(boneMeal));
+            Assert.Equal(1, GrowthBoostStore.GetStacks(mealBag));
+            Assert.Equal(ZNetView.LocalPeer, mealBag.GetZDO().m_owner);
+        }
+
+        internal static void AssertRefused(int slot, Vector3 aim, string message)
+        {
+            Game.World.Aim(aim);
+            int before = Game.Count(slot);
+            Assert.Contains("[HUD TopLeft] " + message, Game.Use(slot));
+            Assert.Equal(before, Game.Count(slot));
+        }
+    }
+}
