@@ -1,3 +1,4 @@
+using AllTheBones.Configuration;
 using AllTheBones.Systems;
 using UnityEngine;
 using Xunit;
@@ -62,6 +63,53 @@ namespace AllTheBones.Tests
                 Assert.False(TreatmentStore.IsTreatableStructure(iron));
                 Object.Destroy(iron.m_piece);
             }
+        }
+
+        [Fact]
+        public void ATreatedPieceHoldsMore()
+        {
+            Vector3 site = Game.NewSite();
+            WearNTear treated = Game.World.AddPiece("support_treated", site, WearNTear.MaterialType.Wood, Piece.PieceCategory.BuildingWorkbench);
+            WearNTear plain = Game.World.AddPiece("support_plain", site, WearNTear.MaterialType.Wood, Piece.PieceCategory.BuildingWorkbench);
+            TreatmentStore.TryApply(treated.m_nview);
+            Frame.Run();
+
+            Assert.Equal(100f / (1f - 0.2f), treated.GetSupport(), 3);
+            Assert.Equal(100f, plain.GetSupport());
+        }
+
+        [Fact]
+        public void ATreatedPieceTakesNoRainWear()
+        {
+            Vector3 site = Game.NewSite();
+            WearNTear treated = Game.World.AddPiece("rain_treated", site, WearNTear.MaterialType.Stone, Piece.PieceCategory.BuildingStonecutter);
+            WearNTear plain = Game.World.AddPiece("rain_plain", site, WearNTear.MaterialType.Stone, Piece.PieceCategory.BuildingStonecutter);
+            TreatmentStore.TryApply(treated.m_nview);
+            ZNet.m_time += 100.0;
+            Frame.Run();
+
+            Assert.Equal(100f, treated.m_health);
+            Assert.False(treated.m_noRoofWear);
+            Assert.Equal(100f - 100f * WearNTear.RainDamage, plain.m_health, 3);
+        }
+
+        [Fact]
+        public void GrowthAndSupportMultipliersAtTheirBounds()
+        {
+            ZNetView view = new GameObject("view").AddComponent<ZNetView>();
+            Assert.Equal(1f, GrowthBoostStore.GetGrowTimeMultiplier(view));
+            Assert.Equal(1f, TreatmentStore.GetSupportMultiplier(view, 0.5f));
+            for (int i = 0; i < 5; i++)
+            {
+                GrowthBoostStore.TryApply(view, Constants.GrowthSourceBoneMeal);
+            }
+
+            TreatmentStore.TryApply(view);
+            Assert.Equal(0.32768f, GrowthBoostStore.GetGrowTimeMultiplier(view), 4);
+            Assert.Equal(2f, TreatmentStore.GetSupportMultiplier(view, 0.5f));
+            Assert.Equal(1f, TreatmentStore.GetSupportMultiplier(view, 0f));
+            Assert.Equal(1f, TreatmentStore.GetSupportMultiplier(view, 1f));
+            Assert.Equal(1f, TreatmentStore.GetSupportMultiplier(view, -0.1f));
         }
 
         private static WearNTear Bare(WearNTear.MaterialType material)

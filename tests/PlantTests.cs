@@ -114,6 +114,81 @@ namespace AllTheBones.Tests
             Assert.Equal(ZNetView.LocalPeer, mealBag.GetZDO().m_owner);
         }
 
+        [Fact]
+        public void ABoostedPlantGrowsSoonerByEachStack()
+        {
+            Vector3 site = Game.NewSite();
+            Plant boosted = Game.World.AddPlant("grow_boosted", site + new Vector3(1f, 0f, 0f), 3000f);
+            Plant plain = Game.World.AddPlant("grow_plain", site + new Vector3(-1f, 0f, 0f), 3000f);
+            GrowthBoostStore.TryApply(boosted.m_nview, Constants.GrowthSourceBoneMeal);
+            GrowthBoostStore.TryApply(boosted.m_nview, Constants.GrowthSourceBoneMeal);
+
+            Assert.Equal(1920f, boosted.GetGrowTime(), 2);
+            Assert.Equal(3000f, plain.GetGrowTime());
+            ZNet.m_time += 1920.5;
+            Assert.True(GrowthBoostStore.IsMature(boosted));
+            Assert.False(GrowthBoostStore.IsMature(plain));
+        }
+
+        [Fact]
+        public void BoostedPlantsAreTintedOnce()
+        {
+            Vector3 site = Game.NewSite();
+            Plant marked = Game.World.AddPlant("tint_marked", site + new Vector3(1f, 0f, 0f), 3000f);
+            Plant passed = Game.World.AddPlant("tint_passed", site + new Vector3(-1f, 0f, 0f), 3000f);
+            Plant plain = Game.World.AddPlant("tint_plain", site + new Vector3(0f, 0f, 1f), 3000f);
+            Color green = plain.GetComponent<Renderer>().sharedMaterial.color;
+            GrowthBoostStore.TryApply(marked.m_nview, Constants.GrowthSourceBoneMeal);
+            // Stacks that arrive with the ZDO, as from another player, wait for the one-second pass.
+            passed.m_nview.GetZDO().Set(Constants.GrowthCountHash, 1);
+            Material tinted = marked.GetComponent<Renderer>().sharedMaterial;
+            Assert.Equal(Color.Lerp(green, Constants.PlantTint, 0.45f), tinted.color);
+            Assert.Equal(green, passed.GetComponent<Renderer>().sharedMaterial.color);
+
+            Pass();
+            Assert.Equal(tinted.color, passed.GetComponent<Renderer>().sharedMaterial.color);
+            Pass();
+            Assert.Same(tinted, marked.GetComponent<Renderer>().sharedMaterial);
+            Assert.Equal(tinted.color, passed.GetComponent<Renderer>().sharedMaterial.color);
+            Assert.Equal(green, plain.GetComponent<Renderer>().sharedMaterial.color);
+        }
+
+        [Fact]
+        public void TheRingShowsAtTheGroundUnderThePlayerWhileAMealBagIsInTheHotbar()
+        {
+            Vector3 site = Game.NewSite();
+            Game.Player.transform.position = site + new Vector3(0f, 1.2f, 0f);
+            LineRenderer ring = Shown();
+            Assert.Equal(site + new Vector3(0f, 0.06f, 0f), ring.transform.position);
+            Assert.Equal(3f, ring.GetPosition(0).magnitude, 3);
+            Assert.True(ring.loop);
+
+            Inventory inventory = Game.Player.GetInventory();
+            ItemDrop.ItemData bag = inventory.GetItemAt(Game.MealBagSlot, 0);
+            inventory.AddItem(bag, Game.MealBagSlot, 1);
+            Assert.False(Shown().enabled);
+            inventory.AddItem(bag, Game.MealBagSlot, 0);
+            Assert.True(Shown().enabled);
+            Game.Player.m_dead = true;
+            Assert.False(Shown().enabled);
+            Game.Player.m_dead = false;
+            Assert.True(Shown().enabled);
+        }
+
+        private static LineRenderer Shown()
+        {
+            System.Threading.Thread.Sleep(300);
+            Frame.Run();
+            return GameObject.Find("AllTheBones_MealBagRadius").GetComponent<LineRenderer>();
+        }
+
+        /// <summary>Waits out the tint's one-second throttle and runs a frame.</summary>
+        private static void Pass()
+        {
+            System.Threading.Thread.Sleep(1100);
+            Frame.Run();
+        }
+
         internal static void AssertRefused(int slot, Vector3 aim, string message)
         {
             Game.World.Aim(aim);

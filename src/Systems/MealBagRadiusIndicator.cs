@@ -79,7 +79,9 @@ namespace AllTheBones.Systems
 
             // A 90° turn about X lays the XY circle flat onto XZ.
             transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-            gameObject.SetActive(false);
+            // Hidden through the line rather than the object, since an inactive object gets no
+            // Update and the ring could then never show again.
+            line.enabled = false;
             Jotunn.Logger.LogInfo("Meal Bag radius ring created");
         }
 
@@ -96,9 +98,9 @@ namespace AllTheBones.Systems
             Player player = Player.m_localPlayer;
             if (player == null || player.IsDead() || !HasMealBagInHotbar(player))
             {
-                if (gameObject.activeSelf)
+                if (line.enabled)
                 {
-                    gameObject.SetActive(false);
+                    line.enabled = false;
                 }
 
                 return;
@@ -115,9 +117,9 @@ namespace AllTheBones.Systems
                 : position.y;
             transform.position = new Vector3(position.x, groundY + HeightAboveGround, position.z);
 
-            if (!gameObject.activeSelf)
+            if (!line.enabled)
             {
-                gameObject.SetActive(true);
+                line.enabled = true;
             }
         }
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class WearNTear : MonoBehaviour
 {
     /// <summary>Health lost a second of game time by a piece that wears in the rain.</summary>
-    public const float RainDamage = 1f;
+    public const float RainDamage = 0.01f;
 
     private static readonly List<WearNTear> s_allInstances = new List<WearNTear>();
     public ZNetView m_nview;
