@@ -54,6 +54,7 @@ namespace AllTheBones
             {
                 // The probes pass no toggle, so ApplyPatch lets them through unconditionally; only
                 // the diagnostics setting gates them.
+                ApplyPatch(harmony, null, typeof(UpdateWearProbe));
                 ApplyPatch(harmony, null, typeof(UpdateSupportProbe));
                 ApplyPatch(harmony, null, typeof(ClearCacheProbe));
             }
