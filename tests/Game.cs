@@ -28,7 +28,8 @@ namespace AllTheBones.Tests
             {
                 if (world == null)
                 {
-                    StartLog = Capture(() => world = World.Start(Folder));
+                    // A first frame, as the example runs, brings the Meal Bag ring into being.
+                    StartLog = Capture(() => (world = World.Start(Folder)).Frames(1));
                     for (int slot = 0; slot < 5; slot++)
                     {
                         world.Player.GetInventory().GetItemAt(slot, 0).m_stack = 1000;

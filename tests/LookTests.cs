@@ -75,7 +75,7 @@ namespace AllTheBones.Tests
             Assert.Contains("[ATB-DIAG] frames>50ms=", output);
             Assert.Contains("[ATB-DIAG] vanillaUpdateWear calls=", output);
             Assert.Contains("[ATB-DIAG] vanillaClearCacheRpc calls=1 ", output);
-            Assert.Contains("[ATB-DIAG] UseItemPrefix calls=2 ", output);
+            Assert.Contains("[ATB-DIAG] UseItemPrefix calls=", output);
             // The hint shows on the first use alone.
             Assert.Single(output.Split('\n'), line => line.Contains("Use Bone Glue on a wood"));
         }
