@@ -24,7 +24,6 @@ namespace UnityEngine
 
     public enum TextureWrapMode
     {
-        Repeat,
         Clamp
     }
 
@@ -54,7 +53,6 @@ namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode
     {
-        On,
         Off
     }
 }

@@ -9,11 +9,9 @@ namespace UnityEngine
         private readonly Dictionary<string, Color> colors;
         private readonly Dictionary<string, float> floats;
         private readonly Dictionary<string, Texture> textures;
-        public Shader shader;
 
         public Material(Shader shader)
         {
-            this.shader = shader;
             colors = new Dictionary<string, Color>();
             floats = new Dictionary<string, float>();
             textures = new Dictionary<string, Texture>();
@@ -22,7 +20,6 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             colors = new Dictionary<string, Color>(source.colors);
             floats = new Dictionary<string, float>(source.floats);
             textures = new Dictionary<string, Texture>(source.textures);

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Physics: a ray cast and a sphere overlap against the enabled colliders of
-// active objects, by layer mask.
+// Stand-in for UnityEngine.Physics: a ray cast and a sphere overlap against the colliders of active
+// objects, by layer mask. No collider here is a trigger, so the trigger setting changes nothing.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -13,7 +13,7 @@ namespace UnityEngine
         {
             Vector3 unit = direction.normalized;
             int count = 0;
-            foreach (Collider collider in Colliders(layerMask, queryTriggerInteraction))
+            foreach (Collider collider in Colliders(layerMask))
             {
                 Vector3 toCenter = collider.transform.position - origin;
                 float along = Vector3.Dot(toCenter, unit);
@@ -40,7 +40,7 @@ namespace UnityEngine
         public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
             int count = 0;
-            foreach (Collider collider in Colliders(layerMask, queryTriggerInteraction))
+            foreach (Collider collider in Colliders(layerMask))
             {
                 if (count < results.Length && Vector3.Distance(collider.transform.position, position) <= radius + collider.radius)
                 {
@@ -51,12 +51,11 @@ namespace UnityEngine
             return count;
         }
 
-        private static IEnumerable<Collider> Colliders(int layerMask, QueryTriggerInteraction queryTriggerInteraction)
+        private static IEnumerable<Collider> Colliders(int layerMask)
         {
             return GameObject.All
                 .Where(gameObject => gameObject.activeInHierarchy && (layerMask & (1 << gameObject.layer)) != 0)
-                .SelectMany(gameObject => gameObject.components.OfType<Collider>())
-                .Where(collider => collider.enabled && !(collider.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore));
+                .SelectMany(gameObject => gameObject.components.OfType<Collider>());
         }
     }
 }

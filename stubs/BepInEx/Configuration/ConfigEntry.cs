@@ -8,6 +8,6 @@ namespace BepInEx.Configuration
             Value = value;
         }
 
-        public T Value { get; set; }
+        public T Value { get; }
     }
 }

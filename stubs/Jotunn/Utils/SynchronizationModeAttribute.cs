@@ -6,7 +6,6 @@ namespace Jotunn.Utils
 {
     public enum AdminOnlyStrictness
     {
-        IfOnServer,
         Always
     }
 
@@ -15,9 +14,6 @@ namespace Jotunn.Utils
     {
         public SynchronizationModeAttribute(AdminOnlyStrictness strictness)
         {
-            Strictness = strictness;
         }
-
-        public AdminOnlyStrictness Strictness { get; }
     }
 }
