@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using AllTheBones.Configuration;
 using AllTheBones.Systems;
 using UnityEngine;
@@ -131,12 +133,13 @@ namespace AllTheBones.Tests
         }
 
         [Fact]
-        public void BoostedPlantsAreTintedOnce()
+        public void BoostedPlantsAreTintedOnceAndDestroyedOnesDropOut()
         {
             Vector3 site = Game.NewSite();
             Plant marked = Game.World.AddPlant("tint_marked", site + new Vector3(1f, 0f, 0f), 3000f);
             Plant passed = Game.World.AddPlant("tint_passed", site + new Vector3(-1f, 0f, 0f), 3000f);
             Plant plain = Game.World.AddPlant("tint_plain", site + new Vector3(0f, 0f, 1f), 3000f);
+            Plant gone = Game.World.AddPlant("tint_gone", site + new Vector3(0f, 0f, -1f), 3000f);
             Color green = plain.GetComponent<Renderer>().sharedMaterial.color;
             GrowthBoostStore.TryApply(marked.m_nview, Constants.GrowthSourceBoneMeal);
             // Stacks that arrive with the ZDO, as from another player, wait for the one-second pass.
@@ -145,8 +148,12 @@ namespace AllTheBones.Tests
             Assert.Equal(Color.Lerp(green, Constants.PlantTint, 0.45f), tinted.color);
             Assert.Equal(green, passed.GetComponent<Renderer>().sharedMaterial.color);
 
+            Object.Destroy(gone.gameObject);
             Pass();
             Assert.Equal(tinted.color, passed.GetComponent<Renderer>().sharedMaterial.color);
+            var loaded = (List<Plant>)typeof(BoostedPlantTint).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(gone, loaded, ReferenceEqualityComparer.Instance);
+            Assert.Contains(passed, loaded);
             Pass();
             Assert.Same(tinted, marked.GetComponent<Renderer>().sharedMaterial);
             Assert.Equal(tinted.color, passed.GetComponent<Renderer>().sharedMaterial.color);
