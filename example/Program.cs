@@ -101,7 +101,7 @@ namespace AllTheBones.Example
 
                     break;
                 case "objects":
-                    Console.WriteLine("carrot_near turnip_near onion_grown barley_far Barley rock wood_wall stone_wall iron_beam wood_chest wood_chair " +
+                    Console.WriteLine("carrot_near turnip_near onion_grown barley_far Barley(Clone) rock wood_wall stone_wall iron_beam wood_chest wood_chair " +
                                       "BoneMeal MealBag BoneGlue BoneCement IvoryPowder Blueberries Guck BarleyFlour SpiceMountains ring");
                     break;
                 default:

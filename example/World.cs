@@ -123,6 +123,7 @@ namespace AllTheBones.Example
 
             var barley = new GameObject("Barley");
             barley.AddComponent<Pickable>();
+            barley.AddComponent<Collider>().radius = 0.4f;
             Prefab(barley);
             var sapling = new GameObject("sapling_barley");
             sapling.AddComponent<Plant>().m_grownPrefabs = new[] { barley };
@@ -218,7 +219,10 @@ namespace AllTheBones.Example
             AddPlant("turnip_near", new Vector3(-1f, Ground, 2f), 3000f);
             AddPlant("onion_grown", new Vector3(0f, Ground, -2f), 0f);
             AddPlant("barley_far", new Vector3(6f, Ground, 0f), 3000f);
-            Place("Barley", new Vector3(-2f, Ground, -2f), new Color(0.8f, 0.7f, 0.3f)).AddComponent<Pickable>();
+            // Spawned from its prefab as the game spawns a grown crop, so it carries the clone suffix.
+            GameObject crop = UnityEngine.Object.Instantiate(Named("Barley"));
+            crop.transform.position = new Vector3(-2f, Ground, -2f);
+            crop.SetActive(true);
             Place("rock", new Vector3(-3f, Ground, 0f), new Color(0.5f, 0.5f, 0.5f));
             AddPiece("wood_wall", new Vector3(0f, Ground + 1f, 4f), WearNTear.MaterialType.Wood, Piece.PieceCategory.BuildingWorkbench);
             AddPiece("stone_wall", new Vector3(2f, Ground + 1f, 4f), WearNTear.MaterialType.Stone, Piece.PieceCategory.BuildingStonecutter);

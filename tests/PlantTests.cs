@@ -39,6 +39,9 @@ namespace AllTheBones.Tests
             crop.transform.position = site + new Vector3(0f, 0f, -2f);
             crop.AddComponent<Pickable>();
             crop.AddComponent<Collider>();
+            GameObject spawned = Object.Instantiate(Example.World.Named("Barley"));
+            spawned.transform.position = site + new Vector3(-1.5f, 0f, -1.5f);
+            spawned.SetActive(true);
             var rock = new GameObject("stump");
             rock.transform.position = site + new Vector3(1.5f, 0f, 1.5f);
             rock.AddComponent<Collider>();
@@ -47,6 +50,7 @@ namespace AllTheBones.Tests
             AssertRefused(Game.BoneMealSlot, bagged.transform.position, "This plant is already growing as fast as it can.");
             AssertRefused(Game.BoneMealSlot, grown.transform.position, "This plant is already fully grown.");
             AssertRefused(Game.BoneMealSlot, crop.transform.position, "This plant is already fully grown.");
+            AssertRefused(Game.BoneMealSlot, spawned.transform.position, "This plant is already fully grown.");
             AssertRefused(Game.BoneMealSlot, rock.transform.position, "Bone Meal can't be used on stump.");
             AssertRefused(Game.BoneMealSlot, site + new Vector3(0f, 10f, 0f), "Use Bone Meal on what?");
             Assert.Equal(5, GrowthBoostStore.GetStacks(maxed.m_nview));

@@ -13,8 +13,8 @@ namespace AllTheBones.Systems
         private static bool scanned;
 
         /// <summary>
-        /// Matches on the pickable's object name. The name must equal the grown prefab's name
-        /// exactly, so a name changed at spawn would not match.
+        /// Matches on the pickable's object name, less the "(Clone)" suffix that a spawned copy of
+        /// the grown prefab carries.
         /// </summary>
         public static bool IsGrownCrop(GameObject aimed)
         {
@@ -30,7 +30,7 @@ namespace AllTheBones.Systems
             }
 
             HashSet<string> prefabs = GetGrownPrefabs();
-            return prefabs != null && prefabs.Contains(pickable.gameObject.name);
+            return prefabs != null && prefabs.Contains(pickable.gameObject.name.Replace("(Clone)", string.Empty));
         }
 
         private static HashSet<string> GetGrownPrefabs()

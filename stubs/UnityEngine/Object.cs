@@ -55,10 +55,15 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>Clones a GameObject with its components and children, as a prefab is cloned.</summary>
+        /// <summary>
+        /// Clones a GameObject with its components and children, as a prefab is cloned, and names
+        /// the clone as Unity does.
+        /// </summary>
         public static GameObject Instantiate(GameObject original)
         {
-            return original.Clone();
+            GameObject copy = original.Clone();
+            copy.name += "(Clone)";
+            return copy;
         }
     }
 }
