@@ -116,7 +116,7 @@ internal static class UseItemPatches
         }
 
         // One Bone Meal adds a single stack to the aimed plant.
-        switch (GrowthBoostStore.TryApply(plant.m_nview, 1))
+        switch (GrowthBoostStore.TryApply(plant.m_nview, Constants.GrowthSourceBoneMeal))
         {
             case GrowthApplyResult.Applied:
                 ShowGrowthApplied(player, plant);

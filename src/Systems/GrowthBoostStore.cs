@@ -28,7 +28,7 @@ namespace AllTheBones.Systems
         }
 
         /// <summary>
-        /// Stacks only build on the same source. Source 2 is capped at one stack and any other
+        /// Stacks only build on the same source. The Meal Bag is capped at one stack and any other
         /// source at five. A different source on a boosted plant is refused rather than replacing
         /// it.
         /// </summary>
@@ -43,7 +43,7 @@ namespace AllTheBones.Systems
                     return GrowthApplyResult.OtherSource;
                 }
 
-                if (source == 2 || stacks >= 5)
+                if (source == Constants.GrowthSourceMealBag || stacks >= Constants.MaxBoneMealStacks)
                 {
                     return GrowthApplyResult.AtMaximum;
                 }
@@ -71,9 +71,9 @@ namespace AllTheBones.Systems
             }
 
             // Both branches are 0.8, so the source currently makes no difference to the rate.
-            float perStack = GetSource(nview) == 2
-                ? 0.8f
-                : 0.8f;
+            float perStack = GetSource(nview) == Constants.GrowthSourceMealBag
+                ? Constants.MealBagGrowthFactor
+                : Constants.BoneMealGrowthFactor;
 
             // For example, 5 stacks give 0.8^5 ≈ 0.328, about a third of the base grow time.
             return Mathf.Pow(perStack, stacks);
