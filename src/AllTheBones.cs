@@ -104,7 +104,7 @@ namespace AllTheBones
 
         private void AddLocalizations()
         {
-            Localization.AddTranslation("English", new Dictionary<string, string>
+            Localization.AddTranslation(Constants.English, new Dictionary<string, string>
             {
                 { "item_bonemeal", "Bone Meal" },
                 { "item_bonemeal_description", "Ground bone, rich in nutrients. Spread on a planted crop to speed up its growth. Put it on your hotbar and use it on a crop." },

@@ -112,16 +112,16 @@ namespace AllTheBones.Systems
             }
 
             Material tinted = null;
-            if (source.HasProperty("_Color"))
+            if (source.HasProperty(Constants.PlantTintProperty))
             {
                 // The copy keeps the shader and textures of the source; only _Color changes.
                 tinted = new Material(source);
                 tinted.name = source.name + " (boosted)";
 
-                Color baseColor = source.GetColor("_Color");
+                Color baseColor = source.GetColor(Constants.PlantTintProperty);
                 // Moves 45% of the way from the original colour toward the tint, so the plant
                 // stays recognisable.
-                tinted.SetColor("_Color", Color.Lerp(baseColor, Constants.PlantTint, 0.45f));
+                tinted.SetColor(Constants.PlantTintProperty, Color.Lerp(baseColor, Constants.PlantTint, Constants.PlantTintStrength));
                 tintedMaterials.Add(tinted);
             }
 

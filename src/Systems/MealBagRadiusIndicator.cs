@@ -1,3 +1,4 @@
+using AllTheBones.Configuration;
 using Jotunn.Managers;
 using UnityEngine;
 
@@ -73,8 +74,8 @@ namespace AllTheBones.Systems
             for (int i = 0; i < Segments; i++)
             {
                 float angle = i / (float)Segments * Mathf.PI * 2f;
-                // Every point is scaled by 3, which sets the ring's 3m radius.
-                line.SetPosition(i, new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0f) * 3f);
+                // Every point is scaled by the Meal Bag's radius, which sets the ring's 3m radius.
+                line.SetPosition(i, new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0f) * Constants.MealBagRadius);
             }
 
             // A 90° turn about X lays the XY circle flat onto XZ.
@@ -140,7 +141,7 @@ namespace AllTheBones.Systems
             for (int i = 0; i < 8; i++)
             {
                 ItemDrop.ItemData item = inventory.GetItemAt(i, 0);
-                if (item != null && item.m_shared != null && item.m_shared.m_name == "$item_mealbag")
+                if (item != null && item.m_shared != null && item.m_shared.m_name == Constants.MealBagToken)
                 {
                     return true;
                 }
