@@ -86,8 +86,7 @@ namespace AllTheBones.Systems
                 return;
             }
 
-            Renderer[] renderers = plant.GetComponentsInChildren<Renderer>(true);
-            foreach (Renderer renderer in renderers)
+            foreach (Renderer renderer in plant.GetComponentsInChildren<Renderer>(true))
             {
                 // Assigning sharedMaterial rather than material, so no copy of the material
                 // is made for every renderer.

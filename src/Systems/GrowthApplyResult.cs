@@ -1,6 +1,3 @@
-using AllTheBones.Configuration;
-using UnityEngine;
-
 namespace AllTheBones.Systems
 {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Reflection;
 using BepInEx;
 using Jotunn.Entities;
 using Jotunn.Managers;
-using Jotunn.Utils;
 using UnityEngine;
 
 namespace AllTheBones.Utils
@@ -439,8 +438,7 @@ namespace AllTheBones.Utils
         /// </summary>
         public static void DisableParticles(GameObject prefab)
         {
-            ParticleSystem[] systems = prefab.GetComponentsInChildren<ParticleSystem>(true);
-            foreach (ParticleSystem system in systems)
+            foreach (ParticleSystem system in prefab.GetComponentsInChildren<ParticleSystem>(true))
             {
                 // The root's own system is only stopped, because deactivating it would hide the
                 // whole item.
