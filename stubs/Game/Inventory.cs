@@ -24,17 +24,6 @@ public class Inventory
         }
     }
 
-    public int CountItems(string name)
-    {
-        int count = 0;
-        foreach (ItemDrop.ItemData item in m_slots)
-        {
-            count += item != null && item.m_shared.m_name == name ? item.m_stack : 0;
-        }
-
-        return count;
-    }
-
     private void Take(ItemDrop.ItemData item)
     {
         for (int x = 0; x < 8; x++)
